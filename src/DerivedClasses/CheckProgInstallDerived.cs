@@ -24,6 +24,7 @@ namespace CheckProgInstall.DerivedClasses
             {
                 return false;
             }
+            regkey.Close();
             return true;
 
         }
@@ -50,11 +51,14 @@ namespace CheckProgInstall.DerivedClasses
             {
                 return false;
             }
-            if(regkey.GetValue(ValueName) == null)
+            using (regkey)
             {
-                return false;
+                if(regkey.GetValue(ValueName) == null)
+                {
+                    return false;
+                }
+                return true;
             }
-            return true;
         }
     }
 
@@ -83,29 +87,32 @@ namespace CheckProgInstall.DerivedClasses
             {
                 return false;
             }
-            // A missing value gives null, so the test runs before ToString is called.
-            if (regkey.GetValue(BaseKeyValueName) == null)
+            using (regkey)
             {
-                return false;
-            }
+                // A missing value gives null, so the test runs before ToString is called.
+                if (regkey.GetValue(BaseKeyValueName) == null)
+                {
+                    return false;
+                }
 
-            object Obj = regkey.GetValue(BaseKeyValueName);
-            // Comparing by ToString lets a DWORD 1 and a string "1" both match.
-            if (Obj.ToString() != "1")
-            {
-                return false;
-            }
-            if (regkey.GetValue(BaseKeyValue2Name) == null)
-            {
-                return false;
-            }
-            object Obj2 = regkey.GetValue(BaseKeyValue2Name);
+                object Obj = regkey.GetValue(BaseKeyValueName);
+                // Comparing by ToString lets a DWORD 1 and a string "1" both match.
+                if (Obj.ToString() != "1")
+                {
+                    return false;
+                }
+                if (regkey.GetValue(BaseKeyValue2Name) == null)
+                {
+                    return false;
+                }
+                object Obj2 = regkey.GetValue(BaseKeyValue2Name);
            
-            if (Obj2.ToString() != Value2)
-            {
-                return false;
+                if (Obj2.ToString() != Value2)
+                {
+                    return false;
+                }
+                return true;
             }
-            return true;
             
         }
     }

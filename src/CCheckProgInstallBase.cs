@@ -72,12 +72,14 @@ namespace CheckProgInstall
 
         protected bool ShowDownloadDialog(string MessageStr, string DownloadLink)
         {
-            CDlFromWebForm DlForm = new CDlFromWebForm(MessageStr, DownloadLink);
-            if (DlForm.ShowDialog() == DialogResult.OK)
+            using (CDlFromWebForm DlForm = new CDlFromWebForm(MessageStr, DownloadLink))
             {
-                return true;
+                if (DlForm.ShowDialog() == DialogResult.OK)
+                {
+                    return true;
+                }
+                return false;
             }
-            return false;
         }
 
         /// <summary>

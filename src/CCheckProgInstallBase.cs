@@ -52,7 +52,7 @@ namespace CheckProgInstall
             {
                 // The setup is only launched, not awaited; true means it started, not that it
                 // installed.
-                Process Proc = Process.Start(FullPath);
+                Process.Start(FullPath);
                 return true;
             }
             catch (Exception)

@@ -75,10 +75,10 @@ namespace CheckProgInstall.DerivedClasses
         {
             // Both conditions must hold: Install is "1" and SP is exactly "1". A higher SP value
             // fails the match.
-            string BaseKeyValueName = "Install";
+            string InstallValueName = "Install";
             string Version = "3.5";
-            string BaseKeyValue2Name = "SP";
-            string Value2 = "1";
+            string SpValueName = "SP";
+            string RequiredSp = "1";
             string SubKey = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v" + 
                             Version;
             RegistryKey regkey = Registry.LocalMachine;
@@ -90,24 +90,24 @@ namespace CheckProgInstall.DerivedClasses
             using (regkey)
             {
                 // A missing value gives null, so the test runs before ToString is called.
-                if (regkey.GetValue(BaseKeyValueName) == null)
+                if (regkey.GetValue(InstallValueName) == null)
                 {
                     return false;
                 }
 
-                object Obj = regkey.GetValue(BaseKeyValueName);
+                object InstallValue = regkey.GetValue(InstallValueName);
                 // Comparing by ToString lets a DWORD 1 and a string "1" both match.
-                if (Obj.ToString() != "1")
+                if (InstallValue.ToString() != "1")
                 {
                     return false;
                 }
-                if (regkey.GetValue(BaseKeyValue2Name) == null)
+                if (regkey.GetValue(SpValueName) == null)
                 {
                     return false;
                 }
-                object Obj2 = regkey.GetValue(BaseKeyValue2Name);
+                object SpValue = regkey.GetValue(SpValueName);
            
-                if (Obj2.ToString() != Value2)
+                if (SpValue.ToString() != RequiredSp)
                 {
                     return false;
                 }

@@ -29,20 +29,20 @@ namespace CheckProgInstall
             {
                 case "/VLC":
                 {
-                    CCheckVlcInstall Obj = new CCheckVlcInstall();
-                    Obj.PerformCheck();
+                    CCheckVlcInstall Checker = new CCheckVlcInstall();
+                    Checker.PerformCheck();
                     return;
                 }
                 case "/DN35SP1":
                 {
-                    CCheckDotNet35Sp1Install Obj = new CCheckDotNet35Sp1Install();
-                    Obj.PerformCheck();
+                    CCheckDotNet35Sp1Install Checker = new CCheckDotNet35Sp1Install();
+                    Checker.PerformCheck();
                     return;
                 }
                 case "/ADBE":
                 {
-                    CCheckAccessDbEngineInstall Obj = new CCheckAccessDbEngineInstall();
-                    Obj.PerformCheck();
+                    CCheckAccessDbEngineInstall Checker = new CCheckAccessDbEngineInstall();
+                    Checker.PerformCheck();
                     return;
                 }
                 default:

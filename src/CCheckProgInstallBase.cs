@@ -17,7 +17,7 @@ namespace CheckProgInstall
         protected string m_ProgCdSetup;
         public CCheckProgInstallBase(string ProgCdSetup, string DlMsg, string DlUrl)
         {
-            // m_OS is set here but no method shown reads it.
+            // m_OS is set here but nothing reads it.
             this.m_OS = "Xp";
             this.m_CurrentDir = Environment.CurrentDirectory;
             // The setup is found on the root of the drive the program runs from, so it has to be
